@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// A bonus that counts once when the player collides with it.
+/// </summary>
+public class TouchBonus : MonoBehaviour
+{
+	public AudioClip Sound;
+	int IsHitted=0;
+	void OnCollisionEnter(Collision collision) 
+	{
+	if (collision.gameObject.tag=="Player")
+	if (IsHitted==0)
+	{
+	// The flag stops repeated contacts from adding the value more than once.
+	IsHitted=1;//double check
+	AudioSource.PlayClipAtPoint(Sound, Camera.main.transform.position);
+	GameObject z = GameObject.Find("_Main");
+	Debug.Log("Got:"+z.name);
+	MissionControl d=z.GetComponent<MissionControl>();
+	d.AddValue(1);
+	}
+
+	}
+}
