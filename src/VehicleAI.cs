@@ -1,5 +1,4 @@
 using UnityEngine;
-using XMLData;
 
 /// <summary>
 /// Drives a computer car along the RoadManager graph: PointsFrom holds node positions and NextPoint

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using XMLData;
 
 /// <summary>
 /// Per-car crash state: on first contact with the player or a cop, the car stops driving and falls

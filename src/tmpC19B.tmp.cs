@@ -314,8 +314,8 @@ public class WorldConstructor : MonoBehaviour {
                                             	new Vector2(float.Parse(linevalues[18]), float.Parse(linevalues[19])),
                                             	new Vector2(float.Parse(linevalues[20]), float.Parse(linevalues[21])),
                                             	0,
-                                            	1.0f, 1.0f,
-                                            	1.0f, 1.0f
+                                            	1, 1,
+                                            	1, 1
                                             	));
                                 		}
 						
