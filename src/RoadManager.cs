@@ -22,6 +22,7 @@ public class RoadManager : MonoBehaviour
 
 		NextPointIndex = new int[PointsFrom.Count * 4];
 		NextPointCount = new int[PointsFrom.Count];
+		NextPoint = new int[PointsFrom.Count];
 		
 		for (int ii = 0; ii < PointsTo.Count; ii ++)
 		{
@@ -46,6 +47,8 @@ public class RoadManager : MonoBehaviour
 						Debug.LogError("Too many points in a node");
 				}
 			}
+			
+			NextPoint[ii] = NextPointIndex[ii * 4];
 			
 			if (NextPointCount[ii] == 0)
 				Debug.LogError(ii + " - cannot find next point " + NextPointCount[ii] + " at location " + PointsTo[ii]);

@@ -145,7 +145,7 @@ public class VehicleAI : MonoBehaviour {
 		return t;
 	}
 	
-	void Update1 () {
+	void Update () {
 		Frame ++;
 		// Fixed at 3, so only the Spline6 branch runs; modes 1 and 2 are kept selectable by
 		// changing this value.

@@ -23,6 +23,24 @@ static class Stage
         return g;
     }
 
+    // A level as the editor lays it out: "_Main", the camera, "_World" with its tiles, "_Roads"
+    // and the player car at the given place.
+    public static MissionControl Level(Vector3 player, int vehicles, params string[] tiles)
+    {
+        MissionControl mc = Make("_Main", new Vector3(0, 0, 0), typeof(MissionControl)).GetComponent<MissionControl>();
+        mc.PlayerPos = player;
+        Make("_MainCamera", new Vector3(0, 10, 0), typeof(Camera)).tag = "MainCamera";
+        GameObject world = Make("_World", new Vector3(0, 0, 0), typeof(WorldConstructor), typeof(TileGenerator));
+        world.GetComponent<TileGenerator>().VehicleCount = vehicles;
+        for (int i = 0; i < tiles.Length; i++)
+            Child(world, tiles[i], new Vector3(100 * i, 0, 0), typeof(MeshRenderer), typeof(BoxCollider));
+        Make("_Roads", new Vector3(0, 0, 0), typeof(RoadManager));
+        GameObject car = Make("Player", player, typeof(BoxCollider), typeof(VehicleTrigger), typeof(ObjectToMissionControl));
+        car.tag = "Player";
+        car.GetComponent<VehicleTrigger>().IsPlayer = 1;
+        return mc;
+    }
+
     public static GameObject Child(GameObject parent, string name, Vector3 position, params Type[] components)
     {
         GameObject g = Make(name, position, components);
