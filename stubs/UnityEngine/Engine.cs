@@ -155,7 +155,7 @@ namespace UnityEngine
             foreach (Routine r in routines.ToList())
             {
                 if (!Alive(r.owner)) routines.Remove(r);
-                else if (frame >= r.wakeFrame && clock >= r.wakeAt - 1e-9) Resume(r);
+                else if (frame >= r.wakeFrame && clock >= r.wakeAt - 1e-6) Resume(r);
             }
             gui = new List<GUIRecord>();
             foreach (MonoBehaviour b in Running()) if (Alive(b)) Call(b, "OnGUI", null);
