@@ -138,7 +138,6 @@ namespace UnityEngine
             Engine.gui.Add(new GUIRecord { Kind = kind, Rect = rect, Text = text });
         }
 
-        public static void Label(Rect rect, string text) { Record("Label", rect, text); }
         public static void Label(Rect rect, string text, GUIStyle style) { Record("Label", rect, text); }
         public static bool Button(Rect rect, string text, GUIStyle style) { return Button(rect, text); }
 

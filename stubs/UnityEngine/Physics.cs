@@ -76,7 +76,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform;
-        public float distance;
     }
 
     public static class Physics
@@ -101,7 +100,7 @@ namespace UnityEngine
                     near = Math.Max(near, Math.Min(t1, t2));
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
-                if (near <= far && near < best) { best = near; hit.transform = g.transform; hit.distance = near; }
+                if (near <= far && near < best) { best = near; hit.transform = g.transform; }
             }
             return hit.transform != null;
         }
