@@ -7,8 +7,7 @@ public class MissionTests
     static MissionControl Mission()
     {
         Stage.Reset();
-        Stage.Make("_MainCamera", new Vector3(0, 10, 0), typeof(Camera)).tag = "MainCamera";
-        MissionControl mc = Stage.Make("_Main", new Vector3(0, 0, 0), typeof(MissionControl)).GetComponent<MissionControl>();
+        MissionControl mc = Stage.Main();
         mc.GuiFontSize = new[] { new Font(), new Font(), new Font() };
         return mc;
     }

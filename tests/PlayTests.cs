@@ -10,12 +10,6 @@ public class PlayTests
 
     static void Cam() { Stage.Make("_MainCamera", new Vector3(0, 10, 0), typeof(Camera)).tag = "MainCamera"; }
 
-    static MissionControl Mc()
-    {
-        Cam();
-        return Stage.Make("_Main", O, typeof(MissionControl)).GetComponent<MissionControl>();
-    }
-
     static GameObject Box(string name, string tag, params Type[] components)
     {
         GameObject g = Stage.Make(name, O, components);
@@ -26,7 +20,7 @@ public class PlayTests
 
     static GameObject Course()
     {
-        MissionControl m = Mc();
+        MissionControl m = Stage.Main();
         m.MissionRequiredValue = m.MissionAllowedNegativeValue = 1;
         Box("Bonus", "Untagged", typeof(TouchBonus));
         Box("Rock", "Untagged", typeof(NegativeHit));
@@ -42,7 +36,7 @@ public class PlayTests
     {
         Stage.Reset();
         BeverageBox.BoxesPickedUp = 0;
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.MissionRequiredValue = 3;
         GameObject player = Box("Player", "Player");
         GameObject box = Box("Box", "Untagged", typeof(BeverageBox)), bonus = Box("Bonus", "Untagged", typeof(TouchBonus));
@@ -67,7 +61,7 @@ public class PlayTests
     public void Job07_HitsDamageAndGroundTouchFailTheLevel()
     {
         Stage.Reset();
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.MissionAllowedNegativeValue = 2;
         GameObject player = Box("Player", "Player"), rock = Box("Rock", "Untagged", typeof(NegativeHit));
         Host.RunFrames(1);
@@ -81,7 +75,7 @@ public class PlayTests
 
         Stage.Reset();
         PlayerPrefs.SetInt("OptionVibrate", 1);
-        mc = Mc();
+        mc = Stage.Main();
         mc.IsHealthUsed = true;
         player = Box("Player", "Player", typeof(PlayerDamage));
         GameObject wall = Box("Wall", "Untagged");
@@ -98,7 +92,7 @@ public class PlayTests
         Assert.Equal(4, Host.Vibrations);
 
         Stage.Reset();
-        mc = Mc();
+        mc = Stage.Main();
         GameObject crate = Box("Crate", "Untagged", typeof(WorldTouch));
         crate.transform.parent = Stage.Make("Truck", O).transform;
         Host.RunFrames(1);
@@ -111,7 +105,7 @@ public class PlayTests
     public void Job08_EnemyContactsLowerEnemyHealthUntilWon()
     {
         Stage.Reset();
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.EnemyHealthX = 100;
         GameObject player = Box("Player", "Player", typeof(PlayerDamage)), enemy = Box("Enemy", "Enemy", typeof(EnemyDamage));
         Host.RunFrames(1);
@@ -130,7 +124,7 @@ public class PlayTests
     public void Job09_PlayerPositionHidesBriefingAndWaterFails()
     {
         Stage.Reset();
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.MissionDescription = "Briefing";
         AudioClip splash = mc.Sound = new AudioClip();
         Transform car = Stage.Make("Player", new Vector3(0, 5, 0), typeof(ObjectToMissionControl)).transform;
@@ -159,7 +153,7 @@ public class PlayTests
     {
         Stage.Reset();
         PlayerPrefs.SetInt("Difficulity", 0);
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.TimeLimit = 10;
         mc.MissionRequiredValue = 5;
         mc.MissionCurrentValue = 2;
@@ -320,7 +314,7 @@ public class PlayTests
     {
         Stage.Reset();
         PlayerPrefs.SetInt("OptionVibrate", 2);
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.IsHealthUsed = true;
         GameObject player = Box("Player", "Player", typeof(PlayerDamage)), wall = Box("Wall", "Untagged");
         Host.RunFrames(1);
@@ -342,7 +336,7 @@ public class PlayTests
     {
         Stage.Reset();
         PlayerPrefs.SetInt("MissionMode", 4);
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.TimeLimit = mc.MissionAllowedNegativeValue = mc.MissionRequiredValue = 1;
         mc.EnemyHealthX = 1;
         mc.IsHealthUsed = true;
@@ -364,7 +358,7 @@ public class PlayTests
     {
         Stage.Reset();
         PlayerPrefs.SetInt("FreeMode", 1);
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         Transform truck = Stage.Make("Truck", O).transform;
         GameObject[] crates = new GameObject[3];
         for (int i = 0; i < 3; i++)
@@ -391,7 +385,7 @@ public class PlayTests
     {
         Stage.Reset();
         BeverageBox.BoxesPickedUp = 0;
-        MissionControl mc = Mc();
+        MissionControl mc = Stage.Main();
         mc.MissionRequiredValue = mc.MissionAllowedNegativeValue = 5;
         GameObject car = Box("Car", "Enemy");
         Host.RunFrames(1);

@@ -23,13 +23,19 @@ static class Stage
         return g;
     }
 
+    // "_Main" with its MissionControl, and the main camera.
+    public static MissionControl Main()
+    {
+        Make("_MainCamera", new Vector3(0, 10, 0), typeof(Camera)).tag = "MainCamera";
+        return Make("_Main", new Vector3(0, 0, 0), typeof(MissionControl)).GetComponent<MissionControl>();
+    }
+
     // A level as the editor lays it out: "_Main", the camera, "_World" with its tiles, "_Roads"
     // and the player car at the given place.
     public static MissionControl Level(Vector3 player, int vehicles, params string[] tiles)
     {
-        MissionControl mc = Make("_Main", new Vector3(0, 0, 0), typeof(MissionControl)).GetComponent<MissionControl>();
+        MissionControl mc = Main();
         mc.PlayerPos = player;
-        Make("_MainCamera", new Vector3(0, 10, 0), typeof(Camera)).tag = "MainCamera";
         GameObject world = Make("_World", new Vector3(0, 0, 0), typeof(WorldConstructor), typeof(TileGenerator));
         world.GetComponent<TileGenerator>().VehicleCount = vehicles;
         for (int i = 0; i < tiles.Length; i++)
