@@ -330,8 +330,8 @@ public class TileGenerator : MonoBehaviour
 			VehicleData[c].Action=1;
 			target[c] = WorldRoadManager.PointsFrom[p2];
             		Cars[c].transform.position=new Vector3(lasttarget[c].x,0,lasttarget[c].z);           
-            		lasttarget[c]= WorldRoadManager.PointsFrom[pp];
-            		prevtarget[c] = WorldRoadManager.PointsFrom[p];
+            		lasttarget[c]= WorldRoadManager.PointsFrom[p];
+            		prevtarget[c] = WorldRoadManager.PointsFrom[pp];
             		nexttarget[c] = WorldRoadManager.PointsFrom[p3];
             		t[c] = Spline6(c,VehicleData[c].Status,1,VehicleData[c].Speed, Cars[c].transform.position,
                             prevtarget[c], lasttarget[c], target[c], nexttarget[c], t[c]);

@@ -13,6 +13,7 @@ static class Stage
     {
         Host.Reset();
         Host.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        WorldConstructor.LastCellType = "";
     }
 
     public static GameObject Make(string name, Vector3 position, params Type[] components)

@@ -17,8 +17,8 @@ public class TrafficTests
         return car;
     }
 
-    // A level with the player at (0, 0, -190) and the traffic prefabs, after two frames.
-    static TileGenerator Traffic(string tile, int cars, float maxSpeed = 10)
+    // A level with the player at (0, 0, playerZ) and the traffic prefabs, after two frames.
+    static TileGenerator Traffic(string tile, int cars, float maxSpeed = 10, float playerZ = -190)
     {
         string[] names = { "VehicleCopCar", "VehicleCoupe" };
         for (int i = 0; i < cars; i++)
@@ -27,7 +27,7 @@ public class TrafficTests
             prefab.GetComponent<VehicleTrigger>().MaxSpeed = maxSpeed;
             Host.RegisterPrefab("Vehicles/" + names[i], prefab);
         }
-        Stage.Level(new Vector3(0, 0, -190), cars, tile);
+        Stage.Level(new Vector3(0, 0, playerZ), cars, tile);
         Host.RunFrames(2);
         return GameObject.Find("_World").GetComponent<TileGenerator>();
     }
@@ -48,26 +48,43 @@ public class TrafficTests
         return "Tile (" + number + ";a)";
     }
 
+    // A second piece from the loop's first node: that node has two successors.
+    const string Branch = "roadpoint;0;0.20;0;0.20;0.30;0;0.20\n";
+
     [Fact]
     public void Job03_TrafficSpawnsCarsAndDrivesThemAlongTheRoad()
     {
         Stage.Reset();
-        TileGenerator gen = Traffic("Tile (1;a)", 2);
+        TileGenerator gen = Traffic(Cell(2, 0, Branch), 2, 10, 1);
+        RoadManager roads = GameObject.Find("_Roads").GetComponent<RoadManager>();
 
         Assert.Equal(new[] { "Player", "VehicleCopCar(Clone)", "VehicleCoupe(Clone)" }, gen.Cars.Select(c => c.name));
-        Transform[] cars = gen.Cars.Skip(1).Select(c => c.transform).ToArray();
-        foreach (Transform car in cars) Assert.InRange(Vector3.Distance(car.position, new Vector3(0, 0, -190)), 159f, 183f);
+        GameObject[] cars = gen.Cars.Skip(1).ToArray();
+        for (int c = 1; c <= cars.Length; c++)
+        {
+            // Each car stands on a node 30 to 180 from the player and heads for its successor;
+            // within 45 of the player it has one body and a solid collider.
+            Vector3 p = cars[c - 1].transform.position;
+            Assert.Contains(Enumerable.Range(0, roads.PointsFrom.Count), n =>
+                roads.NextPointIndex[n * 4] == gen.PosIndex[c] && Vector3.Distance(p, roads.PointsFrom[n]) < 1);
+            Assert.Equal(roads.PointsFrom[gen.PosIndex[c]], gen.target[c]);
+            Assert.Single(cars[c - 1].GetComponentsInChildren<Rigidbody>());
+            Assert.True(cars[c - 1].collider.enabled && !cars[c - 1].collider.isTrigger);
+        }
         for (int second = 0; second < 20; second++)
         {
-            Vector3[] before = cars.Select(c => c.position).ToArray();
+            Vector3[] before = cars.Select(c => c.transform.position).ToArray();
             Host.RunFrames(50);
             for (int i = 0; i < cars.Length; i++)
             {
-                Vector3 p = cars[i].position;
+                Vector3 p = cars[i].transform.position;
                 Assert.InRange(Math.Max(Math.Abs(p.x), Math.Abs(p.z)), 24f, 31f);
                 Assert.InRange(Vector3.Distance(p, before[i]), 1f, 4f);
             }
         }
+        gen.Cars[0].transform.position = new Vector3(0, 0, -100);
+        Host.RunFrames(2);
+        foreach (GameObject car in cars) Assert.Empty(car.GetComponentsInChildren<Rigidbody>());
     }
 
     [Fact]
@@ -180,7 +197,7 @@ public class TrafficTests
     public void TrafficTakesRandomBranches()
     {
         Stage.Reset();
-        TileGenerator gen = Traffic(Cell(2, 0, "roadpoint;0;0.20;0;0.20;0.30;0;0.20\n"), 1, 200);
+        TileGenerator gen = Traffic(Cell(2, 0, Branch), 1, 200);
         HashSet<int> segments = new HashSet<int>();
         for (int f = 0; f < 3000; f++)
         {

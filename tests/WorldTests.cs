@@ -15,7 +15,6 @@ public class WorldTests
     {
         Stage.Reset();
         Host.ResourcesFolder = Dir;
-        WorldConstructor.LastCellType = "";
         Directory.CreateDirectory(Path.Combine(Dir, "Cells"));
         for (int n = 2; n < 6; n++)
             File.WriteAllText(Path.Combine(Dir, "Cells", "Cell000" + n + ".txt"),

@@ -147,10 +147,14 @@ namespace UnityEngine
             frame++;
             clock += Time.deltaTime;
             levelClock += Time.deltaTime;
-            List<MonoBehaviour> starting = toStart.ToList();
-            toStart.Clear();
-            foreach (MonoBehaviour b in starting)
-                if (Alive(b)) { b.started = true; Call(b, "Start", null); }
+            // Components added during Start also start in this frame, before any Update.
+            while (toStart.Count > 0)
+            {
+                List<MonoBehaviour> starting = toStart.ToList();
+                toStart.Clear();
+                foreach (MonoBehaviour b in starting)
+                    if (Alive(b)) { b.started = true; Call(b, "Start", null); }
+            }
             foreach (MonoBehaviour b in Running()) if (Alive(b)) Call(b, "Update", null);
             foreach (Routine r in routines.ToList())
             {
