@@ -482,7 +482,7 @@ public class WorldConstructor : MonoBehaviour {
 
                                 Vector3 PP0 = OFSp0z * px1 + (1.0f - OFSp0z) * px0;
 					
-                                PP0.y = GetHeight(PP0, CellTracks[i].p0, Polys[i].Height0, Height0, Height1);
+                                PP0.y = GetHeight(PP0, CellTracks[i].p0, 1, Height0, Height1);
 
 				PP0 = TransformCoord(GenerationMode, PP0);
 
@@ -494,7 +494,7 @@ public class WorldConstructor : MonoBehaviour {
 
                                 Vector3 PP1 = OFSp1z * px3 + (1.0f - OFSp1z) * px2;
 					
-                                PP1.y = GetHeight(PP1, CellTracks[i].p1, Polys[i].Height0, Height0, Height1);
+                                PP1.y = GetHeight(PP1, CellTracks[i].p1, 1, Height0, Height1);
 
                                 PP1 = TransformCoord(GenerationMode, PP1);
 

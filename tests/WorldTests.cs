@@ -107,14 +107,18 @@ public class WorldTests
     public void WorldBuildReadsRandomBigAndEmptyTiles()
     {
         Tiles(0, "Tile (rand;x;2;3)", "Tile (rand;x;2;3)", "Tile (big;x;5)", "Tile (0;x)");
+        // Cell 5 gets a second road piece, back to the first one's start: more pieces than polys.
+        File.AppendAllText(Path.Combine(Dir, "Cells", "Cell0005.txt"), "roadpoint;5;0.75;0;1;0.25;0;0.75\n");
         Host.RunFrames(1);
 
         RoadManager roads = Roads();
-        Assert.Equal(3, roads.PointsFrom.Count);
+        Assert.Equal(4, roads.PointsFrom.Count);
         Assert.Single(GameObject.Find("Tile (0;x)").GetComponentsInChildren<Transform>());
         int big = roads.PointsFrom.IndexOf(new Vector3(325, 0, -125));
         Assert.Equal(5, roads.PointsType[big]);
         Assert.Equal(new Vector3(450, 0, 125), roads.PointsTo[big]);
+        Assert.Equal(roads.PointsFrom[big], roads.PointsTo[roads.NextPoint[big]]);
+        Assert.Equal(big, roads.NextPoint[roads.NextPoint[big]]);
         for (int x = 0; x < 200; x += 100)
         {
             UnityEngine.Random.seed = 1234567 + (x - 50) * 179 - 50 * 183;
