@@ -236,6 +236,7 @@ public class MissionControl : MonoBehaviour {
 		
 		UpdateCheckpoints();
 		UpdateSoundLevel();	
+		if (SoundActive) SoundStatus = 1; else SoundStatus = 0;
 		
 		GameObject obj = GameObject.Find("_MainCamera");
 		
@@ -595,6 +596,7 @@ public class MissionControl : MonoBehaviour {
 
 		Debug.Log("Fail Wait");
 		yield return new WaitForSeconds(delay);
+		if (MissionStatus != 0) yield break;
 		
 		if ((VersionType == 1) || (VersionType == 3) || (VersionType == 4)) {
 			// The ad is shown at most once for each load of this component.
@@ -864,7 +866,7 @@ public class MissionControl : MonoBehaviour {
 				
 			// Pausing slows time to nearly zero instead of stopping it, which keeps coroutine
 			// timers barely running. Sound is muted while paused. On resume the volume comes from
-			// SoundStatus, not from the saved SoundActive preference.
+			// SoundStatus, the saved SoundActive preference that Start reads.
 			if (MenuIndex == 0) MenuIndex = 1;  else MenuIndex = 0;
 			
 			if (MenuIndex == 1) {

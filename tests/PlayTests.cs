@@ -191,6 +191,7 @@ public class PlayTests
         PlayerPrefs.SetInt("LastMission", 1);
         PlayerPrefs.SetInt("LastLevel", 2);
         PlayerPrefs.SetInt("VersionType", 1);
+        PlayerPrefs.SetInt("SoundActive", 0);
         Host.RegisterLevel("Game01_Level2", () => Course());
         Host.RegisterLevel("Game01_MainMenu", () => { });
         Host.LoadLevel("Game01_Level2");
@@ -202,7 +203,7 @@ public class PlayTests
         Host.PressKey(KeyCode.Escape);
         Host.RunFrames(1);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(1f, AudioListener.volume);
+        Assert.Equal(0f, AudioListener.volume);
 
         Host.Collide(Find("Player"), Find("Rock"), O);
         Host.RunFrames(99);
@@ -284,29 +285,50 @@ public class PlayTests
     [Fact]
     public void FinishAndFailEachHappenOnceAndTheSavedLevelOnlyRises()
     {
-        MissionControl Play(string first, string second)
+        MissionControl Play(string first, int wait, string second, int saved)
         {
             Stage.Reset();
             PlayerPrefs.SetInt("LastMission", 2);
             PlayerPrefs.SetInt("LastLevel", 3);
-            PlayerPrefs.SetInt("Mission02", 6);
+            PlayerPrefs.SetInt("Mission02", saved);
             GameObject p = Course();
             Host.RunFrames(1);
             Host.Collide(p, Find(first), O);
-            Host.RunFrames(110);
+            Host.RunFrames(wait);
             Host.Collide(p, Find(second), O);
             Host.PressKey(KeyCode.Escape);
             Host.RunFrames(110);
             return Find("_Main").GetComponent<MissionControl>();
         }
 
-        MissionControl mc = Play("Bonus", "Rock");
+        MissionControl mc = Play("Bonus", 110, "Rock", 6);
         Assert.Equal(new Vector3(1, 1, 1), mc.transform.localScale);
         Assert.Equal(6, PlayerPrefs.GetInt("Mission02"));
         Assert.Equal("", mc.MissionDescription);
-        mc = Play("Rock", "Bonus");
+        mc = Play("Rock", 110, "Bonus", 6);
         Assert.Equal(new Vector3(2, 1, 1), mc.transform.localScale);
         Assert.Equal("Too many negative hits", mc.MissionDescription);
+        // A finish during the 2 s fail wait stands.
+        mc = Play("Rock", 30, "Bonus", 2);
+        Assert.Equal(new Vector3(1, 1, 1), mc.transform.localScale);
+        Assert.True(Shows("Mission 2 Level  3 completed!"));
+        Assert.Equal(4, PlayerPrefs.GetInt("Mission02"));
+
+        // Time's up starts a fail wait each frame; the first to end fails the level and shows
+        // the ad, and the rest leave a Quit clicked on the failed screen alone.
+        Stage.Reset();
+        Heyzap.HZInterstitialAd.Ready.Clear();
+        Heyzap.HZInterstitialAd.Shown.Clear();
+        PlayerPrefs.SetInt("VersionType", 1);
+        Course();
+        mc = Find("_Main").GetComponent<MissionControl>();
+        mc.TimeLimit = 1;
+        Host.RunFrames(160);
+        Assert.Equal(2, mc.transform.localScale.x);
+        Host.Click(600, 220);
+        Host.RunFrames(20);
+        Assert.StartsWith("Thank you for playing", Host.Gui.Last().Text);
+        Assert.Equal(new[] { "post-level" }, Heyzap.HZInterstitialAd.Shown);
     }
 
     [Fact]
