@@ -324,7 +324,7 @@ public class PlayTests
         mc = Find("_Main").GetComponent<MissionControl>();
         mc.TimeLimit = 1;
         Host.RunFrames(160);
-        Assert.Equal(2, mc.transform.localScale.x);
+        Assert.Equal(2, mc.MissionStatus);
         Host.Click(600, 220);
         Host.RunFrames(20);
         Assert.StartsWith("Thank you for playing", Host.Gui.Last().Text);
