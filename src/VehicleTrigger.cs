@@ -98,7 +98,7 @@ public class VehicleTrigger : MonoBehaviour
     /// Status 1 is a trigger car; on contact it becomes solid with a fixed box and, if missing, a
     /// continuous-detection rigidbody. Status 2 only stops driving.
     /// </summary>
-    void OnTriggerEnter11(Collider other)
+    void OnTriggerEnter(Collider other)
     {
 		Frame ++;
         Debug.Log(Frame.ToString() + " !!!!!!!!!!!!!!!!!!Trigger: " + other.name + " " + other.tag);

@@ -225,6 +225,10 @@ public class TrafficTests
         Assert.Equal(1, v.Status);
         Assert.True(Assert.Single(v.Wheels).renderer.enabled);
         v.Speed = 10;
+        Host.TriggerEnter(car, player);
+        Assert.False(car.collider.isTrigger);
+        Assert.Equal(new Vector3(2.2f, 1.8f, 6.6f), car.GetComponent<BoxCollider>().size);
+        Assert.Equal(2, v.Status);
         Host.Collide(car, player, new Vector3(0, 0, 5));
         Assert.Equal(new[] { 2, 0, 0, 1, 9 }, new[] { v.Drive, v.Action, (int)v.Speed, v.Crashed, car.layer });
         Assert.True(car.rigidbody.useGravity);
@@ -237,6 +241,7 @@ public class TrafficTests
         Stage.Reset();
         GameObject car = Car("Car", new Vector3(0, 0, 0)), cop = Car("Cop", new Vector3(0, 0, 8));
         GameObject player = Car("Player", new Vector3(0, 0, -8)), wall = Stage.Make("Wall", new Vector3(5, 0, 0), typeof(BoxCollider));
+        GameObject other = Car("Other", new Vector3(0, 0, 20));
         player.tag = "Player";
         VehicleTrigger p = player.GetComponent<VehicleTrigger>();
         p.IsPlayer = 1;
@@ -252,6 +257,12 @@ public class TrafficTests
         Assert.Equal(0, player.layer);
         Host.Collide(car, cop, new Vector3(5, 0, 0));
         Assert.Equal(1, car.GetComponent<VehicleTrigger>().Crashed);
+        // A trigger car touching a trigger cop makes both solid bodies and stops driving.
+        Host.TriggerEnter(other, cop);
+        Assert.Equal(new[] { 3000f, 2000f }, new[] { other.rigidbody.mass, cop.rigidbody.mass });
+        Assert.False(cop.collider.isTrigger);
+        Assert.Equal(CollisionDetectionMode.Continuous, other.rigidbody.collisionDetectionMode);
+        Assert.Equal(0, other.GetComponent<VehicleTrigger>().Drive);
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error"));
     }
 
