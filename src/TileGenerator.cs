@@ -392,9 +392,9 @@ public class TileGenerator : MonoBehaviour
 					}		
 				}
 			DangerEvent=0;
-			// Probes points ahead of car i in the local space of car j. The last match wins, so
-			// the nearest probe sets DangerEvent: 10 units ahead gives 1, 5 ahead gives 2, and the
-			// left or right corners 2 ahead give 3, which is a hard stop.
+			// Probes points ahead of car i in the local space of car j. The strongest match over
+			// all cars sets DangerEvent: 10 units ahead gives 1, 5 ahead gives 2, and the left or
+			// right corners 2 ahead give 3, which is a hard stop.
 			for (int j=0;j<Cars.Count;j++)
 				{
 				if (i!=j)
@@ -410,13 +410,13 @@ public class TileGenerator : MonoBehaviour
 				pp=Cars[j].transform.InverseTransformPoint(ap);					
 				if (pp.x>-1 && pp.x<1 && pp.z>-LL_Vehicle2 && pp.z<LL_Vehicle2 && pp.y>-4 && pp.y<4) 
 					{
-					DangerEvent=1;
+					if (DangerEvent<1) DangerEvent=1;
 					}
 				ap=Cars[i].transform.TransformPoint(0,0,LL_Vehicle1+5);
 				pp=Cars[j].transform.InverseTransformPoint(ap);					
 				if (pp.x>-1 && pp.x<1 && pp.z>-LL_Vehicle2 && pp.z<LL_Vehicle2 && pp.y>-4 && pp.y<4) 
 					{
-					DangerEvent=2;
+					if (DangerEvent<2) DangerEvent=2;
 					}
 				ap=Cars[i].transform.TransformPoint(-1,0,LL_Vehicle1+2);
 				pp=Cars[j].transform.InverseTransformPoint(ap);					

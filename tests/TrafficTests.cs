@@ -123,6 +123,16 @@ public class TrafficTests
         Assert.Equal(1, v.Action);
         Assert.Equal(10, v.Speed);
         Assert.InRange(Vector3.Distance(player.position, car.position), 110f, 250f);
+
+        // A car later in the list that only meets the far probe keeps the hard stop.
+        Stage.Reset();
+        gen = Traffic("Tile (1;a)", 2);
+        car = gen.Cars[1].transform;
+        player = gen.Cars[0].transform;
+        gen.Cars[2].transform.rotation = car.rotation;
+        gen.Cars[2].transform.position = car.TransformPoint(0, 0, 12);
+        ahead(-0.5f, 4);
+        Assert.Equal(new[] { 0, 0 }, new[] { gen.VehicleData[1].Action, (int)gen.VehicleData[1].Speed });
     }
 
     [Fact]
