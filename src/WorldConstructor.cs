@@ -25,11 +25,11 @@ public class WorldConstructor : MonoBehaviour {
 	            Debug.Log("END WORLD ################################!");
 		
 		TimeSpan exectime = DateTime.Now - starttime;
-		Debug.Log ("Builded in: " + exectime.Milliseconds.ToString() + " ms");
+		Debug.Log ("Builded in: " + ((int)exectime.TotalMilliseconds).ToString() + " ms");
 		
 		GameObject MainMissionController = GameObject.Find("_Main"); 
         	MissionControl scriptMissionController = MainMissionController.GetComponent<MissionControl>();
-		scriptMissionController.SetLoadingTime(exectime.Milliseconds);
+		scriptMissionController.SetLoadingTime((int)exectime.TotalMilliseconds);
 		
        }
 
