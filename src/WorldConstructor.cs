@@ -803,9 +803,10 @@ public class WorldConstructor : MonoBehaviour {
                                     Vector3 p2 = new Vector3(tr.position.x + Width, tr.position.y, tr.position.z + Depth);
                                     Vector3 p3 = new Vector3(tr.position.x + Width, tr.position.y, tr.position.z - Depth);
 
-                                    // The cast truncates. Only exact 90, 180 and 270 rotate the
-                                    // corner order; any other angle keeps the unrotated layout.
-                                    int angle = (int)(tr.eulerAngles.y);
+                                    // Rounded to whole degrees, so 89.9999 counts as 90. Only 90,
+                                    // 180 and 270 rotate the corner order; any other angle keeps
+                                    // the unrotated layout.
+                                    int angle = Mathf.RoundToInt(tr.eulerAngles.y);
 
                                     // Rotating moves the corner names one step round the square,
                                     // so cell fractions measured from p0 turn with the tile.

@@ -129,14 +129,15 @@ public class WorldTests
     [Fact]
     public void WorldBuildTurnsTilesAndSnapsThemToTheGrid()
     {
-        Transform[] t = Tiles(0, "Tile (2;r)", "Tile (2;r)", "Tile (2;r)", "Tile (2;r)", "Tile (2;r)");
+        Transform[] t = Tiles(0, "Tile (2;r)", "Tile (2;r)", "Tile (2;r)", "Tile (2;r)", "Tile (2;r)", "Tile (2;r)");
         for (int i = 0; i < 5; i++) t[i].rotation = Quaternion.Euler(0, i < 4 ? 90 * i : 135, 0);
+        t[5].eulerAngles = new Vector3(0, 89.9999f, 0);
         t[4].position = new Vector3(404, 6, -53);
         Host.RunFrames(1);
 
         Assert.Equal(new Vector3(400, 10, -100), t[4].position);
         Assert.Equal(new[] { new Vector3(25, 0, -25), new Vector3(75, 0, -25), new Vector3(175, 0, 25),
-            new Vector3(325, 0, 25), new Vector3(425, 10, -125) }, Roads().PointsFrom);
+            new Vector3(325, 0, 25), new Vector3(425, 10, -125), new Vector3(475, 0, -25) }, Roads().PointsFrom);
     }
 
     [Fact]
