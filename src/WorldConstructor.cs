@@ -534,6 +534,7 @@ public class WorldConstructor : MonoBehaviour {
             if (TrackAnchors != null)
             {
                 roadnodes.Clear();
+                roadkp.Clear();
                 Transform[] components = TrackAnchors.GetComponentsInChildren<Transform>();
                 if (components != null)
                 {
@@ -556,6 +557,7 @@ public class WorldConstructor : MonoBehaviour {
             else
             {
                 roadnodes.Clear();
+                roadkp.Clear();
                 // additional nodes before
                 roadnodes.Insert(0, new Vector3(0, 0, 0));
                 roadkp.Insert(0, 0);
