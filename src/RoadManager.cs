@@ -40,9 +40,12 @@ public class RoadManager : MonoBehaviour
 				float Distance = Vector3.Distance(PointsTo[ii], PointsFrom[jj]);
 				if (Distance < 0.5f)
 				{
-					NextPointIndex[ii * 4 + NextPointCount[ii]] = jj;
-					NextPointCount[ii] ++;
-					// A fifth match would write into the next segment's slots or past the array.
+					// A fifth match is not stored, so it can't write into the next segment's slots.
+					if (NextPointCount[ii] < 4)
+					{
+						NextPointIndex[ii * 4 + NextPointCount[ii]] = jj;
+						NextPointCount[ii] ++;
+					}
 					if (NextPointCount[ii] >= 4)
 						Debug.LogError("Too many points in a node");
 				}
