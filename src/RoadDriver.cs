@@ -22,8 +22,8 @@ public class RoadDriver : MonoBehaviour {
 			Debug.LogError("Cannot find Road component");
 
 		Debug.Log(WorldRoadManager.PointsFrom.Count);
-		// The int Random.Range excludes its upper bound, so the last point is never chosen.
-		PosIndex = Random.Range(0, WorldRoadManager.PointsFrom.Count - 1);
+		// The int Random.Range excludes its upper bound, so any point can be chosen.
+		PosIndex = Random.Range(0, WorldRoadManager.PointsFrom.Count);
 		
 		Vector3 Start = WorldRoadManager.PointsFrom[PosIndex];
 		transform.position = Start;
