@@ -193,7 +193,7 @@ public class TileGenerator : MonoBehaviour
         	Debug.LogError("Cannot find player on scene");
 		}
 
-	Debug.LogWarning("PLAYER SET "+TarGameObject.name);
+	if (TarGameObject!=null) Debug.LogWarning("PLAYER SET "+TarGameObject.name);
 
 	GameObject[] vehs = GameObject.FindGameObjectsWithTag("GameController");
 	int i=0;
