@@ -258,7 +258,7 @@ public class MissionControl : MonoBehaviour {
 
 		Debug.Log("! - ! - ! - ! SKY :: " + mySky.ToString());
 		
-		Color SunLight = new Color(255, 255, 255);
+		Color SunLight = new Color(1f, 1f, 1f);
 		float SunIntensity = 0.4f;
 		
 		
