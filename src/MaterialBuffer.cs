@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 
-public class MaterialBufferx {
+public class MaterialBuffer {
     // Vertices, UV and Trianagles of a mesh, grouped by material
     public int Triangles;
     public List<Vector3> vectorlist=new List<Vector3>();
@@ -15,7 +15,7 @@ public class MaterialBufferx {
     public string MaterialName;
     public float Kp = 0;
 
-    public MaterialBufferx(int aMaterialIndex, int aMakeCollider, int aWrappingMode, string aMaterialName)
+    public MaterialBuffer(int aMaterialIndex, int aMakeCollider, int aWrappingMode, string aMaterialName)
     {
         MaterialIndex = aMaterialIndex;
         MaterialName = aMaterialName;
