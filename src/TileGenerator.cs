@@ -30,7 +30,7 @@ public class TileGenerator : MonoBehaviour
     /// Evaluates a cubic segment from p2 to p3 shaped by neighbours p1 and p4, places car c on it,
     /// and returns the advanced parameter. Parameter p is not read.
     /// </summary>
-    private float Spline6(int c, int status,int steps, float speed, Vector3 p, Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, float t)
+    private float FollowSpline(int c, int status,int steps, float speed, Vector3 p, Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, float t)
     {
 		// Horizontal chord length of the segment, used to keep ground speed even on long and short
 		// segments. If p2 and p3 share x and z, mag is zero and the step divides by zero.
@@ -333,7 +333,7 @@ public class TileGenerator : MonoBehaviour
             		lasttarget[c]= WorldRoadManager.PointsFrom[p];
             		prevtarget[c] = WorldRoadManager.PointsFrom[pp];
             		nexttarget[c] = WorldRoadManager.PointsFrom[p3];
-            		t[c] = Spline6(c,VehicleData[c].Status,1,VehicleData[c].Speed, Cars[c].transform.position,
+            		t[c] = FollowSpline(c,VehicleData[c].Status,1,VehicleData[c].Speed, Cars[c].transform.position,
                             prevtarget[c], lasttarget[c], target[c], nexttarget[c], t[c]);
 			// Setting i to 1000 marks success for the check after the loop.
 			i=1000;
@@ -674,7 +674,7 @@ public class TileGenerator : MonoBehaviour
 				{
 				if ( VehicleData[i].Drive==1)
 					{
-					t[i] = Spline6(i,VehicleData[i].Status,Steps,VehicleData[i].Speed, Cars[i].transform.position,
+					t[i] = FollowSpline(i,VehicleData[i].Status,Steps,VehicleData[i].Speed, Cars[i].transform.position,
                    		 prevtarget[i], lasttarget[i], target[i], nexttarget[i], t[i]);
 					} else if ((VehicleData[i].Drive==2) && (now>VehicleData[i].CrashTime+15))
 					{

@@ -62,7 +62,7 @@ public class VehicleAI : MonoBehaviour {
 	/// Evaluates one cubic segment from p2 (t=0) towards p3 (t=1), tangents taken from p1..p3 and
 	/// p2..p4 scaled by 1/6, moves the rigidbody there, then advances t. Parameter p is unused.
 	/// </summary>
-	float Spline5(Vector3 p, Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, float t) {
+	float FollowSplineWithRigidbody(Vector3 p, Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, float t) {
 		
 		double a = 6.0d/36.0d;
      	
@@ -105,9 +105,10 @@ public class VehicleAI : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Same curve as Spline5 but sets the transform directly, bypassing physics interpolation.
+	/// Same curve as FollowSplineWithRigidbody but sets the transform directly, bypassing physics
+	/// interpolation.
 	/// </summary>
-	float Spline6(Vector3 p, Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, float t) {
+	float FollowSpline(Vector3 p, Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, float t) {
 		
 		double a = 6.0d/36.0d;
      	
@@ -147,7 +148,7 @@ public class VehicleAI : MonoBehaviour {
 	
 	void Update () {
 		Frame ++;
-		// Fixed at 3, so only the Spline6 branch runs; modes 1 and 2 are kept selectable by
+		// Fixed at 3, so only the FollowSpline branch runs; modes 1 and 2 are kept selectable by
 		// changing this value.
 		int ControlMode = 3;
 	
@@ -168,7 +169,7 @@ public class VehicleAI : MonoBehaviour {
 				nexttarget = WorldRoadManager.PointsFrom[NextPos];
 			}
 		
-			t = Spline5(transform.position, prevtarget, lasttarget, target, nexttarget, t);
+			t = FollowSplineWithRigidbody(transform.position, prevtarget, lasttarget, target, nexttarget, t);
 		}
 		
 		if(DrivingMode==1 && ControlMode==3) {
@@ -184,7 +185,7 @@ public class VehicleAI : MonoBehaviour {
 				nexttarget = WorldRoadManager.PointsFrom[NextPos];
 			}
 		
-			t = Spline6(transform.position, prevtarget, lasttarget, target, nexttarget, t);
+			t = FollowSpline(transform.position, prevtarget, lasttarget, target, nexttarget, t);
 		}
 		
 		else if(DrivingMode==1 && ControlMode==2) {
