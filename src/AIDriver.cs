@@ -53,12 +53,12 @@ public class AIDriver : MonoBehaviour {
 
         // Projection of the target offset on the car's right axis, negated. It is negative when
         // the target lies to the right, and it scales with distance.
-        float cos = -Vector3.Dot(dist, this.transform.right);
+        float leftOffset = -Vector3.Dot(dist, this.transform.right);
 
         // The ±0.01 dead band keeps the car from turning when the target is almost straight ahead.
-        if (cos < -0.01f)
+        if (leftOffset < -0.01f)
         {
-            float angle = -cos;
+            float angle = -leftOffset;
 
 
             // Turn rate is capped at 0.2 degrees per frame. A lateral offset of 0.1 turns the car
@@ -66,9 +66,9 @@ public class AIDriver : MonoBehaviour {
             if (angle > 0.2f) angle = 0.2f;
             this.transform.Rotate(Vector3.up, angle);
         }
-        else if(cos>0.01f)
+        else if(leftOffset>0.01f)
         {
-            float angle = cos;
+            float angle = leftOffset;
 
             if (angle > 0.2f) angle = 0.2f;
 

@@ -19,15 +19,15 @@ public class MoveVehicle : MonoBehaviour {
 	void Update () {
 		transform.Translate(15f * Time.deltaTime,0f,0f);
 
-        float distToPlayer = myMS.PlayerPos.x;
-		if (transform.position.x < distToPlayer - 50f)
+        float playerX = myMS.PlayerPos.x;
+		if (transform.position.x < playerX - 50f)
 		{
 			float newz = 253f;
 			// LastLane is static, so all traffic cars share one counter and alternate between z
 			// 247 and 253.
 			if (LastLane%2 == 0)
 				newz = 247f;
-			transform.position = new Vector3(distToPlayer + 150f,transform.position.y,newz);
+			transform.position = new Vector3(playerX + 150f,transform.position.y,newz);
 			rigidbody.rotation = Quaternion.Euler(new Vector3 (0, 180, 0));
 			LastLane++;
 		}

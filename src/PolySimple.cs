@@ -108,8 +108,8 @@ public class PolySimple
         float maxx;
         float maxz;
         float minz;
-        int yt = terr.terrainData.heightmapWidth;
-        int yw = terr.terrainData.heightmapHeight;
+        int mapWidth = terr.terrainData.heightmapWidth;
+        int mapHeight = terr.terrainData.heightmapHeight;
 
         // Moves the triangle into terrain-local space and lowers it by 0.4 units, so the carved
         // ground ends up below the road surface.
@@ -183,7 +183,7 @@ public class PolySimple
                     int y1 = j;
                     // x runs along heightmapWidth and z along heightmapHeight. Indices outside the
                     // map are skipped.
-                    if (x >= 0 && y1 >= 0 && x < yt && y1 < yw)
+                    if (x >= 0 && y1 >= 0 && x < mapWidth && y1 < mapHeight)
                     {
 
                        

@@ -3,13 +3,13 @@ using System.Collections;
 
 public class SireneSound : MonoBehaviour {
 	public AudioSource sirenesound;
-	private bool LastFirePress;
-	private GameObject fireTouchPad;
+	private bool LastSirenePress;
+	private GameObject sireneButton;
 	
 	// Use this for initialization
 	void Start () {
-        fireTouchPad = GameObject.Find("_SireneButton");
-        if (fireTouchPad == null) {
+        sireneButton = GameObject.Find("_SireneButton");
+        if (sireneButton == null) {
 		Debug.Log("SireneSound: Cannot find sirene button 1st time!");
 		    StartCoroutine(FindSireneButton());
         }
@@ -22,8 +22,8 @@ public class SireneSound : MonoBehaviour {
     {
 		Debug.Log("WaitFindSireneButton");
 		yield return new WaitForSeconds(0.1f);
-        fireTouchPad = GameObject.Find("_SireneButton");
-		if (fireTouchPad == null) {
+        sireneButton = GameObject.Find("_SireneButton");
+		if (sireneButton == null) {
             Debug.LogError("SireneSound: Cannot find sirene button 2nd time!");
 		} else {
 		    Debug.Log("SireneSound: Sirene object found!");
@@ -44,9 +44,9 @@ public class SireneSound : MonoBehaviour {
     
    	// Update is called once per frame
 	void Update () {
-        if (fireTouchPad != null) {
+        if (sireneButton != null) {
             // Toggles only on the press edge, so holding a finger down toggles once.
-            if (!LastFirePress && fireTouchPad.GetComponent<Joystick> ().IsFingerDown ()) {
+            if (!LastSirenePress && sireneButton.GetComponent<Joystick> ().IsFingerDown ()) {
 			    if(!sirenesound.isPlaying){
 				    sirenesound.loop = true;
 				    sirenesound.Play();
@@ -57,7 +57,7 @@ public class SireneSound : MonoBehaviour {
 				    TurnRotationLights(false);
 			    }
             }
-            LastFirePress = fireTouchPad.GetComponent<Joystick> ().IsFingerDown ();
+            LastSirenePress = sireneButton.GetComponent<Joystick> ().IsFingerDown ();
 		
 		}
 

@@ -43,28 +43,28 @@ public class TileGenerator : MonoBehaviour
 		// Catmull-Rom-style segment written as a cubic in t.
 		double tension=1f/6f;
 		
-		double stx=3 *( (double)p2.x+(((double)p3.x-(double)p1.x) * tension) - (double)p2.x);
-		double st9=3 *((double)p3.x-((((double)p4.x-(double)p2.x) * tension)) - ((double)p2.x+(((double)p3.x-(double)p1.x) * tension))) -stx;
-		double st0=(double)p3.x-(double)p2.x-stx-st9;
+		double cx1=3 *( (double)p2.x+(((double)p3.x-(double)p1.x) * tension) - (double)p2.x);
+		double cx2=3 *((double)p3.x-((((double)p4.x-(double)p2.x) * tension)) - ((double)p2.x+(((double)p3.x-(double)p1.x) * tension))) -cx1;
+		double cx3=(double)p3.x-(double)p2.x-cx1-cx2;
 		
-		double sty=3*( (double)p2.y+(((double)p3.y-(double)p1.y) * tension) - (double)p2.y);
-		double sty9=3 *((double)p3.y-((((double)p4.y-(double)p2.y) * tension)) - ((double)p2.y+(((double)p3.y-(double)p1.y) * tension))) -sty;
-		double sty0=(double)p3.y-(double)p2.y-sty-sty9;
+		double cy1=3*( (double)p2.y+(((double)p3.y-(double)p1.y) * tension) - (double)p2.y);
+		double cy2=3 *((double)p3.y-((((double)p4.y-(double)p2.y) * tension)) - ((double)p2.y+(((double)p3.y-(double)p1.y) * tension))) -cy1;
+		double cy3=(double)p3.y-(double)p2.y-cy1-cy2;
 
-		double stz= 3 *((double)p2.z+(((double)p3.z-(double)p1.z) * tension) - (double)p2.z);
-		double stz9=3 *((double)p3.z-((((double)p4.z-(double)p2.z) * tension)) - ((double)p2.z+(((double)p3.z-(double)p1.z) * tension))) -stz;
-		double stz0=(double)p3.z-(double)p2.z-stz-stz9;
+		double cz1= 3 *((double)p2.z+(((double)p3.z-(double)p1.z) * tension) - (double)p2.z);
+		double cz2=3 *((double)p3.z-((((double)p4.z-(double)p2.z) * tension)) - ((double)p2.z+(((double)p3.z-(double)p1.z) * tension))) -cz1;
+		double cz3=(double)p3.z-(double)p2.z-cz1-cz2;
 		
 		// A second sample 0.2 further along the curve gives the heading and pitch of the car.
 		float t2=t+0.2f;
 
-		float x=(float)(st0 * t * t * t + st9 * t * t + stx * t + (double)p2.x);
-		float y=(float)(sty0 * t * t * t + sty9 * t * t + sty * t + (double)p2.y);
-		float z=(float)(stz0 * t * t * t + stz9 * t * t + stz * t + (double)p2.z);
+		float x=(float)(cx3 * t * t * t + cx2 * t * t + cx1 * t + (double)p2.x);
+		float y=(float)(cy3 * t * t * t + cy2 * t * t + cy1 * t + (double)p2.y);
+		float z=(float)(cz3 * t * t * t + cz2 * t * t + cz1 * t + (double)p2.z);
 
-		float x2=(float)(st0 * t2 * t2 * t2 + st9 * t2 * t2 + stx * t2 + (double)p2.x);
-		float y2=(float)(sty0 * t2 * t2 * t2 + sty9 * t2 * t2 + sty * t2 + (double)p2.y);
-		float z2=(float)(stz0 * t2 * t2 * t2 + stz9 * t2 * t2 + stz * t2 + (double)p2.z);
+		float x2=(float)(cx3 * t2 * t2 * t2 + cx2 * t2 * t2 + cx1 * t2 + (double)p2.x);
+		float y2=(float)(cy3 * t2 * t2 * t2 + cy2 * t2 * t2 + cy1 * t2 + (double)p2.y);
+		float z2=(float)(cz3 * t2 * t2 * t2 + cz2 * t2 * t2 + cz1 * t2 + (double)p2.z);
 		
 		float angle=Mathf.Atan2(z2-z,x2-x);
 		// Converts the atan2 angle to degrees and rotates it so that a direction of +z gives yaw
@@ -120,12 +120,12 @@ public class TileGenerator : MonoBehaviour
     /// </summary>
     public void StartManager()
     {
-	GameObject z = GameObject.Find("_Roads");
-        if (z == null)
+	GameObject roadWorld = GameObject.Find("_Roads");
+        if (roadWorld == null)
         {
             Debug.LogError("Cannot find Road object");
         }
-	WorldRoadManager=z.GetComponent<RoadManager>();        
+	WorldRoadManager=roadWorld.GetComponent<RoadManager>();        
 	
 	if (WorldRoadManager==null) {Debug.LogError("Cannot find Road component");}
 	
@@ -156,12 +156,12 @@ public class TileGenerator : MonoBehaviour
            	   new Vector3(0,0,t*10), Quaternion.identity) as GameObject;
 	
 		}
-	GameObject z2 = GameObject.Find("_Main");
-        if (z2 == null)
+	GameObject gameMain = GameObject.Find("_Main");
+        if (gameMain == null)
         {
             Debug.LogError("Cannot find Main object");
         }
-	MissionManager=z2.GetComponent<MissionControl>();        
+	MissionManager=gameMain.GetComponent<MissionControl>();        
 	
 		
 		// A player position of (0, y, 0) counts as unset and is replaced with a default spawn
@@ -365,11 +365,11 @@ public class TileGenerator : MonoBehaviour
 
 		// A 16-second light cycle: phase 0 for 2 s, phase 1 for 6 s, phase 2 for 2 s, phase 3 for
 		// 6 s. Actions 10 and 11 wait for phase 1, and actions 20 and 21 wait for phase 3.
-		int TFG=((int)now)%16;
-		if ((TFG>=0)&&(TFG<2)) {TrafficLightsSequence=0;} else
-		if ((TFG>=2)&&(TFG<8)) {TrafficLightsSequence=1;} else
-		if ((TFG>=8)&&(TFG<10)) {TrafficLightsSequence=2;} else
-		if ((TFG>=10)&&(TFG<16)) {TrafficLightsSequence=3;} 
+		int LightCycleSecond=((int)now)%16;
+		if ((LightCycleSecond>=0)&&(LightCycleSecond<2)) {TrafficLightsSequence=0;} else
+		if ((LightCycleSecond>=2)&&(LightCycleSecond<8)) {TrafficLightsSequence=1;} else
+		if ((LightCycleSecond>=8)&&(LightCycleSecond<10)) {TrafficLightsSequence=2;} else
+		if ((LightCycleSecond>=10)&&(LightCycleSecond<16)) {TrafficLightsSequence=3;} 
 		
 		int DangerEvent;
 		for (int i=0;i<Cars.Count;i++)

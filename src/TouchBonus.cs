@@ -15,10 +15,10 @@ public class TouchBonus : MonoBehaviour
 	// The flag stops repeated contacts from adding the value more than once.
 	IsHitted=1;//double check
 	AudioSource.PlayClipAtPoint(Sound, Camera.main.transform.position);
-	GameObject z = GameObject.Find("_Main");
-	Debug.Log("Got:"+z.name);
-	MissionControl d=z.GetComponent<MissionControl>();
-	d.AddValue(1);
+	GameObject gameMain = GameObject.Find("_Main");
+	Debug.Log("Got:"+gameMain.name);
+	MissionControl mc=gameMain.GetComponent<MissionControl>();
+	mc.AddValue(1);
 	}
 
 	}

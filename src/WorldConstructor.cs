@@ -599,8 +599,8 @@ public class WorldConstructor : MonoBehaviour {
 			// The length is rounded to the nearest 100 and all distances are scaled to match, so
 			// the road length is a whole number of 100-unit tiles. A total of 1234 becomes 1200,
 			// with mulval about 0.972.
-			float totalkp_500 = 	(((int)((totalkp) * 0.01f + 0.5f) ) ) * 100.0f;
-			float mulval = totalkp_500 / totalkp;
+			float roundedkp = 	(((int)((totalkp) * 0.01f + 0.5f) ) ) * 100.0f;
+			float mulval = roundedkp / totalkp;
 
 			for (int i = 0; i < roadnodes.Count; i++)
 			{
