@@ -47,8 +47,6 @@ public class AIDriver : MonoBehaviour {
         CurrPos = this.transform.position;
         Angle = Mathf.Atan2(NextPos.z - CurrPos.z,NextPos.x - CurrPos.x);
 
-        float delta=0;
-
         Vector3 dist = new Vector3(NextPos.x - CurrPos.x,NextPos.y - CurrPos.y,NextPos.z - CurrPos.z);
 
         // Projection of the target offset on the car's right axis, negated. It is negative when
@@ -77,8 +75,6 @@ public class AIDriver : MonoBehaviour {
 
         // Speed is in units per frame.
         this.transform.Translate(0, 0, Speed);
-
-        float NewAngle = Angle;
 
         // Only horizontal distance counts. A node is reached within 3 units.
         float dis = Vector2.Distance(new Vector2(CurrPos.x,CurrPos.z),new Vector2(NextPos.x,NextPos.z));

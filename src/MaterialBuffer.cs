@@ -58,7 +58,7 @@ public class MaterialBuffer {
             // renderer gets a null material.
             Material mat = Resources.Load(MaterialName, typeof(Material)) as Material;
             Kp = 0;
-            ((Renderer)ren.renderer).material = mat;
+            ren.renderer.material = mat;
 
 
             // Find renderer for that nath and fill buffer

@@ -790,7 +790,6 @@ public class MissionControl : MonoBehaviour {
 	//Update is called once per frame
 	void Update () {
 		
-		System.TimeSpan GT = System.DateTime.Now - StartTime;
 		
 		// The game clock stops while the menu is open or a result is shown, so menu time never
 		// counts against the limit.

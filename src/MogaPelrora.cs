@@ -20,7 +20,7 @@ public class MogaPelrora : MonoBehaviour
 		{
 			MogaText = MogaText + "mogaManagerObject ";
 			// Get its script
-			mogaManagerScript = (Moga_ControllerManager)mogaManagerObject.GetComponent<Moga_ControllerManager>();
+			mogaManagerScript = mogaManagerObject.GetComponent<Moga_ControllerManager>();
 			if(mogaManagerScript != null)
 			{
 				MogaText = MogaText + "Script ";

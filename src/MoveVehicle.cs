@@ -10,7 +10,7 @@ public class MoveVehicle : MonoBehaviour {
     private MissionControl myMS;
 	// Use this for initialization
 	void Start () {
-		GameObject g = (GameObject)GameObject.Find("_Main");
+		GameObject g = GameObject.Find("_Main");
         Debug.Log("Got player:" + g.name);
         myMS = g.GetComponent<MissionControl>();
 	}

@@ -10,7 +10,7 @@ public class NegativeHit : MonoBehaviour {
 	{
 		if (collision.gameObject.tag == "Player")
 		{
-			GameObject g = (GameObject)GameObject.Find("_Main");
+			GameObject g = GameObject.Find("_Main");
 			MissionControl mcontrol = g.GetComponent<MissionControl>();
             
 

@@ -39,7 +39,7 @@ public class PlayerDamage : MonoBehaviour
 	{
 		if (gameObject.tag == "Player")
 		{
-			GameObject g = (GameObject)GameObject.Find("_Main");
+			GameObject g = GameObject.Find("_Main");
 			MissionControl mcontrol = g.GetComponent<MissionControl>();
 			
 			int IsPlayer = 0;

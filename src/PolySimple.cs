@@ -179,11 +179,9 @@ public class PolySimple
                 if (u1 > -19000) max = u1;
                 if (max >= -19000.0f)
                 {
-                    int x = i;
-                    int y1 = j;
                     // x runs along heightmapWidth and z along heightmapHeight. Indices outside the
                     // map are skipped.
-                    if (x >= 0 && y1 >= 0 && x < mapWidth && y1 < mapHeight)
+                    if (i >= 0 && j >= 0 && i < mapWidth && j < mapHeight)
                     {
 
                        
@@ -196,7 +194,7 @@ public class PolySimple
                             float q = (max-0.05f) * 0.01f / (terr.terrainData.heightmapScale.y / 100.0f);
                             if (q < 0) q = 0.0f;
                             // The Unity heights array is indexed [z, x].
-                            heights[y1, x] = q;
+                            heights[j, i] = q;
                         }
                     }
                 }

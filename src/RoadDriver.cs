@@ -13,7 +13,7 @@ public class RoadDriver : MonoBehaviour {
 	void Start () {
 
 
-		GameObject rds = (GameObject)GameObject.Find("_Roads");
+		GameObject rds = GameObject.Find("_Roads");
 		if (rds == null)
 			Debug.LogError("Cannot find Road object");
 		

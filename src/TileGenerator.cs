@@ -69,13 +69,13 @@ public class TileGenerator : MonoBehaviour
 		float angle=Mathf.Atan2(z2-z,x2-x);
 		// Converts the atan2 angle to degrees and rotates it so that a direction of +z gives yaw
 		// 0, which matches Unity's forward axis.
-		angle=-angle*180/(float)3.14159+90;
+		angle=-angle*180/3.14159f+90;
 
 		float dist=Vector2.Distance( new Vector2(x,z), new Vector2(x2,z2));
 		float dy=y-y2;
 		// Pitch is positive when the road drops ahead, because dy is the current height minus the
 		// height further on.
-		float angle2=Mathf.Atan2(dy,dist)*180/(float)3.14159;
+		float angle2=Mathf.Atan2(dy,dist)*180/3.14159f;
 		
 		Vector3 rp=new Vector3(x,y,z);
 		
@@ -109,7 +109,7 @@ public class TileGenerator : MonoBehaviour
 
         // Advances t by distance over length. For example, speed 10, dt 0.02, steps 1 and mag 6
         // give 10*0.03*0.02*10/6, which is 0.01 per frame.
-        t += speed * 0.03f * (float)dt * steps*10f/mag;
+        t += speed * 0.03f * dt * steps*10f/mag;
         return t;
     }
 	

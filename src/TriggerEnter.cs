@@ -95,7 +95,6 @@ public class TriggerEnter : MonoBehaviour {
 						 	AudioSource.PlayClipAtPoint(Sound, Camera.main.transform.position);
 						}
 						SoundPlayed = true;
-						GameObject mainObject = GameObject.Find("_Main");
 	
 						Debug.Log("GET NEXT CHECKPOINT");
 						mc.OnCheckpoint(Step, Text, Function, RequiresStop);

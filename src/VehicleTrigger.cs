@@ -134,8 +134,7 @@ public class VehicleTrigger : MonoBehaviour
 
         if (other.gameObject.tag == "GameController")
         {
-            VehicleTrigger Car = null;
-            Car = other.gameObject.GetComponent<VehicleTrigger>();
+            VehicleTrigger Car = other.gameObject.GetComponent<VehicleTrigger>();
 			// Converts the other car, tagged "GameController", the same way; it must carry a
 			// VehicleTrigger.
 			if(Car.Status==1)
