@@ -5,7 +5,7 @@ using Xunit;
 public class DriverTests
 {
     [Fact]
-    public void Job13_AIDriverFollowsTrackNodesAndStops()
+    public void AIDriverFollowsTrackNodesAndStops()
     {
         Stage.Reset();
         GameObject track = Stage.Make("Track", new Vector3(0, 0, 0));

@@ -15,7 +15,7 @@ public class EffectTests
     static Touch At(float x, float y, TouchPhase phase) { return new Touch { position = new Vector2(x, y), phase = phase }; }
 
     [Fact]
-    public void Job18_MyPlatformMovesAlongMinusX()
+    public void MyPlatformMovesAlongMinusX()
     {
         Stage.Reset();
         Transform platform = Stage.Make("Platform", new Vector3(5, 1, 2), typeof(MyPlatform)).transform;
@@ -25,7 +25,7 @@ public class EffectTests
     }
 
     [Fact]
-    public void Job19_LevelOfDetailHidesFarMeshesEvery50Frames()
+    public void LevelOfDetailHidesFarMeshesEvery50Frames()
     {
         Stage.Reset();
         MissionControl mc = Stage.Make("_Main", new Vector3(0, 0, 0), typeof(MissionControl)).GetComponent<MissionControl>();
@@ -47,7 +47,7 @@ public class EffectTests
     }
 
     [Fact]
-    public void Job20_RotationLightPulsesWhileVisibleAndHToggles()
+    public void RotationLightPulsesWhileVisibleAndHToggles()
     {
         Stage.Reset();
         RotationLight light = Stage.Make("Light", new Vector3(0, 0, 0), typeof(MeshRenderer), typeof(RotationLight)).GetComponent<RotationLight>();
@@ -75,7 +75,7 @@ public class EffectTests
     }
 
     [Fact]
-    public void Job21_SireneButtonTogglesSirenAndLights()
+    public void SireneButtonTogglesSirenAndLights()
     {
         Stage.Reset();
         GameObject car = Stage.Make("Car", new Vector3(0, 0, 0), typeof(SireneSound));
@@ -103,7 +103,7 @@ public class EffectTests
     }
 
     [Fact]
-    public void Job22_TouchOnObjectTintsItAndSendsMouseDownOncePer50ms()
+    public void TouchOnObjectTintsItAndSendsMouseDownOncePer50ms()
     {
         Stage.Reset();
         TouchControl.LastTouch = DateTime.MinValue;
@@ -129,7 +129,7 @@ public class EffectTests
     }
 
     [Fact]
-    public void Job23_MogaPelroraRegistersWithTheManager()
+    public void MogaPelroraRegistersWithTheManager()
     {
         Stage.Reset();
         int registrations = Moga_Input.Registrations;
@@ -169,7 +169,7 @@ public class EffectTests
     }
 
     [Fact]
-    public void Job24_FlattenWritesRoadHeightUnderTheTriangle()
+    public void FlattenWritesRoadHeightUnderTheTriangle()
     {
         Stage.Reset();
         Expect(Flatten(Ground(5, 4), 70.45f, -3, 50, 4, 5), (i, j) => i + j <= 4);
@@ -184,7 +184,7 @@ public class EffectTests
     }
 
     [Fact]
-    public void Job25_CubicEvaluatesThePolynomial()
+    public void CubicEvaluatesThePolynomial()
     {
         Assert.Equal(49f, new Cubic(1, 2, 3, 4).eval(2));
     }

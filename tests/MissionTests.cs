@@ -42,7 +42,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job04_MissionStartAppliesPrefsSkyAndFonts()
+    public void MissionStartAppliesPrefsSkyAndFonts()
     {
         MissionControl mc = Mission();
         Light sun = Stage.Make("_Directional light", new Vector3(0, 0, 0), typeof(Light)).light;
@@ -68,7 +68,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job04_DifficultyScalesDamageAndTimeAndVersionTypeFetchesTheAd()
+    public void DifficultyScalesDamageAndTimeAndVersionTypeFetchesTheAd()
     {
         float[] damage = { 0.1f, 0.01f, 0.05f, 0.1f, 0.1f }, time = { 100, 200, 120, 100, 100 };
         for (int d = 0; d < 5; d++)
@@ -87,7 +87,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job04_SimulationModeAndFreeModes()
+    public void SimulationModeAndFreeModes()
     {
         foreach (int mode in new[] { 2, 3, 4 })
         {
@@ -107,7 +107,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job04_ForcedSkyTwentyClearsToFogAndFontsFollowScreenWidth()
+    public void ForcedSkyTwentyClearsToFogAndFontsFollowScreenWidth()
     {
         MissionControl mc = Mission();
         mc.ForceSky = 20;
@@ -132,7 +132,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job05_CheckpointRouteThroughGateAndParkingZone()
+    public void CheckpointRouteThroughGateAndParkingZone()
     {
         MissionControl mc = Mission();
         AreaEnter gate = Zone<AreaEnter>(300);
@@ -175,7 +175,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job05_OnCheckpointTakesOnlyTheNextOneStoppedWithPoints()
+    public void OnCheckpointTakesOnlyTheNextOneStoppedWithPoints()
     {
         MissionControl mc = Mission();
         mc.MissionRequiredValue = 1;
@@ -217,7 +217,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job05_ParkingZoneAsksToTurnAroundAndTurnsRedOnExit()
+    public void ParkingZoneAsksToTurnAroundAndTurnsRedOnExit()
     {
         MissionControl mc = Mission();
         TriggerEnter park = Park(0);
@@ -239,7 +239,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job05_AreaEnterFinishPointAndEnemyOutsideFreeMode()
+    public void AreaEnterFinishPointAndEnemyOutsideFreeMode()
     {
         MissionControl mc = Mission();
         mc.RequiresArrivalAtFinishPoint = 1;

@@ -32,7 +32,7 @@ public class PlayTests
     static bool Shows(string text) { return Host.Gui.Any(r => r.Text == text); }
 
     [Fact]
-    public void Job06_PickupsAddPointsAndFinishTheLevel()
+    public void PickupsAddPointsAndFinishTheLevel()
     {
         Stage.Reset();
         BeverageBox.BoxesPickedUp = 0;
@@ -58,7 +58,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Job07_HitsDamageAndGroundTouchFailTheLevel()
+    public void HitsDamageAndGroundTouchFailTheLevel()
     {
         Stage.Reset();
         MissionControl mc = Stage.Main();
@@ -102,7 +102,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Job08_EnemyContactsLowerEnemyHealthUntilWon()
+    public void EnemyContactsLowerEnemyHealthUntilWon()
     {
         Stage.Reset();
         MissionControl mc = Stage.Main();
@@ -121,7 +121,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Job09_PlayerPositionHidesBriefingAndWaterFails()
+    public void PlayerPositionHidesBriefingAndWaterFails()
     {
         Stage.Reset();
         MissionControl mc = Stage.Main();
@@ -149,7 +149,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Job10_ClockHudNamesMessagesAndScale()
+    public void ClockHudNamesMessagesAndScale()
     {
         Stage.Reset();
         PlayerPrefs.SetInt("Difficulity", 0);
@@ -183,7 +183,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Job11_PauseAndResultMenus()
+    public void PauseAndResultMenus()
     {
         Stage.Reset();
         Heyzap.HZInterstitialAd.Ready.Clear();
@@ -239,7 +239,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Job12_DrowningShowsGameOverThenMainMenu()
+    public void DrowningShowsGameOverThenMainMenu()
     {
         Stage.Reset();
         AudioClip splash = new AudioClip();

@@ -52,7 +52,7 @@ public class TrafficTests
     const string Branch = "roadpoint;0;0.20;0;0.20;0.30;0;0.20\n";
 
     [Fact]
-    public void Job03_TrafficSpawnsCarsAndDrivesThemAlongTheRoad()
+    public void TrafficSpawnsCarsAndDrivesThemAlongTheRoad()
     {
         Stage.Reset();
         TileGenerator gen = Traffic(Cell(2, 0, Branch), 2, 10, 1);
@@ -219,7 +219,7 @@ public class TrafficTests
     }
 
     [Fact]
-    public void Job16_VehicleTriggerCrashesWhenHitAndShowsItsWheels()
+    public void VehicleTriggerCrashesWhenHitAndShowsItsWheels()
     {
         Stage.Reset();
         GameObject car = Car("Car", new Vector3(0, 0, 0));
@@ -277,7 +277,7 @@ public class TrafficTests
     }
 
     [Fact]
-    public void Job17_MoveVehicleJumpsAheadIntoAlternatingLanes()
+    public void MoveVehicleJumpsAheadIntoAlternatingLanes()
     {
         Stage.Reset();
         Stage.Level(new Vector3(100, 0, 250), 0);

@@ -26,7 +26,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job01_WorldBuildMakesTileMeshesAndRoadPoints()
+    public void WorldBuildMakesTileMeshesAndRoadPoints()
     {
         Stage.Reset();
         Stage.Level(new Vector3(0, 0, 0), 0, "Tile (1;a)");
@@ -45,7 +45,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job02_RoadNetworkGivesEachSegmentItsSuccessor()
+    public void RoadNetworkGivesEachSegmentItsSuccessor()
     {
         Stage.Reset();
         Stage.Level(new Vector3(0, 0, 0), 0, "Tile (1;a)");
@@ -61,7 +61,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job14_RoadDriverStepsToTheSuccessorEachFrame()
+    public void RoadDriverStepsToTheSuccessorEachFrame()
     {
         Stage.Reset();
         Stage.Level(new Vector3(0, 0, 0), 0, "Tile (1;a)");
@@ -80,7 +80,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job15_VehicleAIDrivesTheRoadAndStopsWhenHit()
+    public void VehicleAIDrivesTheRoadAndStopsWhenHit()
     {
         Stage.Reset();
         Stage.Level(new Vector3(0, 0, 0), 0, "Tile (1;a)");
